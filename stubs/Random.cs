@@ -1,0 +1,10 @@
+// Stand-in for Unity's Random.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static readonly System.Random generator = new System.Random();
+
+		public static float value => (float)generator.NextDouble();
+	}
+}
