@@ -51,13 +51,13 @@ public class STAREarth : MonoBehaviour {
 		Julian now = new Julian(STARTimeController.Instance.GetTime());
 		// The second part is passed as 0, so the ordering in wwaEra00 makes it d1 and the whole
 		// date goes in d2.
-		double poleRot = wwaEra00(now.FromJan1_00h_1900(),0); 
+		double poleRot = wwaEra00(now.Date,0); 
 		float poleRotDeg = (float)poleRot*Mathf.Rad2Deg;
 		timeRotationRoot.localRotation = Quaternion.Euler(0,-poleRotDeg,0);
 	}
 	void SunRotateToUTC() {
 		Julian now = new Julian(STARTimeController.Instance.GetTime());
-		double poleRot = wwaEra00(now.FromJan1_00h_1900(),0); 
+		double poleRot = wwaEra00(now.Date,0); 
 		float poleRotDeg = (float)poleRot*Mathf.Rad2Deg;
 		// Opposite sign to RotateToUTC: the sun turns against the Earth frame when Earth itself is
 		// held still.

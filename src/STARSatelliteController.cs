@@ -411,6 +411,11 @@ public class STARSatelliteController : MonoBehaviour
 							int nearestSatIdx = -1;
 
 							STARNearestSatellite nearestSat = STARNearestSatellite.nearestSatelliteList[i];
+							// The main thread may be adding this entry: the count grows before the slot is filled.
+							if (nearestSat == null)
+							{
+								continue;
+							}
 							if (nearestSat.orbitSource.showNearDist)
 							{
 								Satellite sat1 = nearestSat.sourceSat;

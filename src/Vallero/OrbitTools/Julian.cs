@@ -8,22 +8,16 @@ namespace Vallero.OrbitTools
    public class Julian
    {
       private const double EPOCH_J2000 = 2451545.0;           // 2000 January 1, 12h
-      private const double EPOCH_JAN1_00H_1900 = 2415020.5;   // 1900 January 1, 0h
       private static readonly DateTime J2000 = new DateTime(2000, 1, 1, 12, 0, 0, DateTimeKind.Utc);
 
+      /// <summary>
+      /// The Julian date, in days.
+      /// </summary>
       public double Date { get; private set; }
 
       public Julian(DateTime utc)
       {
          Date = EPOCH_J2000 + (utc.Ticks - J2000.Ticks) / (double)TimeSpan.TicksPerDay;
-      }
-
-      /// <summary>
-      /// Days since 1900 January 1, 0h UT.
-      /// </summary>
-      public double FromJan1_00h_1900()
-      {
-         return Date - EPOCH_JAN1_00H_1900;
       }
 
       /// <summary>
