@@ -28,6 +28,10 @@ public class OrbitToolsTests
 		AssertPosition(Near1, Near2, 0, 7022.46529266, -1400.08296755, 0.03995155);
 		AssertPosition(Near1, Near2, 360, -7154.03120202, -3783.17682504, -3536.19412294);
 		AssertPosition(Near1, Near2, 4320, -9060.47373569, 4658.70952502, 813.68673153);
+
+		Tle tle = new Tle("TEST", Near1, Near2);
+		EciTime eci = new Orbit(tle, new Wgs72()).PositionEci(tle.Epoch.AddMinutes(360));
+		Assert.True(new Eci(eci.Velocity).Distance(new Eci(new Vector(4.741887409, -4.151817765, -2.093935425))) < 1e-5);
 	}
 
 	[Fact]
@@ -67,6 +71,15 @@ public class OrbitToolsTests
 		Assert.ThrowsAny<Exception>(() => new Tle("TEST", Near2, Near1));
 		Assert.ThrowsAny<Exception>(() => new Tle("TEST", Near1, Near2.Substring(0, 40)));
 		Assert.ThrowsAny<Exception>(() => new Tle("TEST", Near1, Near2.Replace("10.82419157", "10.8241915x")));
+	}
+
+	[Fact]
+	public void AzElTextIsInDegreesByDefault()
+	{
+		AzEl azEl = new AzEl(Math.PI / 2, Math.PI / 6);
+
+		Assert.Equal("Az: 90.00 El: 30.00", azEl.ToString());
+		Assert.Equal("Az: 1.57", azEl.ToString(false, false));
 	}
 
 	[Fact]
