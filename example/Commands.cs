@@ -135,7 +135,11 @@ public class Commands
 		{
 			Vector3 view = mesh.transform.position - StarScene.cameraPosition;
 			double facing = Math.Acos(Math.Clamp(Vector3.Dot(view.normalized, mesh.transform.forward), -1f, 1f)) * 180 / Math.PI;
-			string color = mesh == scene.searchBackdrop.GetComponent<TextMesh>() ? " on " + ColorName(scene.searchBackdrop.material.color) : ColorName(mesh.color) == "white" ? "" : " " + ColorName(mesh.color);
+			string color = ColorName(mesh.color) == "white" ? "" : " " + ColorName(mesh.color);
+			if (mesh.gameObject == scene.searchBackdrop.gameObject)
+			{
+				color = " on " + ColorName(scene.searchBackdrop.material.color);
+			}
 			text.AppendLine($"TEXT {PathOf(mesh.transform)} \"{mesh.text}\"{color} facing {facing:F0}");
 		}
 		text.AppendLine("LIT " + string.Join(" ", scene.buttons.Where(b => b.Value.buttonSelected).Select(b => b.Key)));

@@ -96,38 +96,38 @@ public class StarScene
 		controlPanel.highlightSound = Sound("HighlightSound");
 
 		// Every satellite is shown at first, so the orbit-type toggles and ALL start selected.
-		Toggle("LEO", true, satellites.ShowLEO, satellites.HideLEO);
-		Toggle("MEO", true, satellites.ShowMEO, satellites.HideMEO);
-		Toggle("HEO", true, satellites.ShowHEO, satellites.HideHEO);
-		Toggle("GEO", true, satellites.ShowGEO, satellites.HideGEO);
-		Toggle("ISS", true, satellites.ShowISS, satellites.HideISS);
-		Toggle("SCI", true, satellites.ShowSCI, satellites.HideSCI);
-		Toggle("STARLINK", true, satellites.ShowStarlink, satellites.HideStarlink);
-		satellites.liveSatsButton = Toggle("LIVE", false, satellites.ShowLiveSats, satellites.ShowLiveSats);
-		Toggle("ALL", true, satellites.ShowAll, satellites.HideAll);
-		Toggle("SELECTED", false, satellites.ShowSelected, satellites.ShowSelected);
-		satellites.nearMissButton = Toggle("NEARMISSES", false, satellites.EnableNearMisses, satellites.DisableNearMisses);
-		Toggle("VIEWNEARMISSES", false, satellites.ShowNearMisses, satellites.HideNearMisses);
-		Toggle("CLEARORBITS", false, orbits.RemoveAllOrbits, orbits.RemoveAllOrbits);
+		Button("LEO", true, satellites.ShowLEO, satellites.HideLEO);
+		Button("MEO", true, satellites.ShowMEO, satellites.HideMEO);
+		Button("HEO", true, satellites.ShowHEO, satellites.HideHEO);
+		Button("GEO", true, satellites.ShowGEO, satellites.HideGEO);
+		Button("ISS", true, satellites.ShowISS, satellites.HideISS);
+		Button("SCI", true, satellites.ShowSCI, satellites.HideSCI);
+		Button("STARLINK", true, satellites.ShowStarlink, satellites.HideStarlink);
+		satellites.liveSatsButton = Button("LIVE", false, satellites.ShowLiveSats, satellites.ShowLiveSats);
+		Button("ALL", true, satellites.ShowAll, satellites.HideAll);
+		Button("SELECTED", false, satellites.ShowSelected, satellites.ShowSelected);
+		satellites.nearMissButton = Button("NEARMISSES", false, satellites.EnableNearMisses, satellites.DisableNearMisses);
+		Button("VIEWNEARMISSES", false, satellites.ShowNearMisses, satellites.HideNearMisses);
+		Button("CLEARORBITS", false, orbits.RemoveAllOrbits, orbits.RemoveAllOrbits);
 		satellites.arButtonArray = new[] { buttons["LEO"], buttons["MEO"], buttons["HEO"], buttons["GEO"], buttons["ISS"], buttons["SCI"], buttons["STARLINK"], buttons["LIVE"], buttons["ALL"], buttons["NEARMISSES"] };
 
-		Toggle("FF", false, time.FF, time.FF);
-		Toggle("REW", false, time.REW, time.REW);
-		time.playButton = Toggle("PLAY", false, time.PLAY, time.PLAY);
-		time.pauseButton = Toggle("PAUSE", false, time.PAUSE, time.PAUSE);
-		Toggle("STOP", false, time.STOP, time.STOP);
-		Toggle("RESET", false, time.RESET, time.RESET);
+		Button("FF", false, time.FF, time.FF);
+		Button("REW", false, time.REW, time.REW);
+		time.playButton = Button("PLAY", false, time.PLAY, time.PLAY);
+		time.pauseButton = Button("PAUSE", false, time.PAUSE, time.PAUSE);
+		Button("STOP", false, time.STOP, time.STOP);
+		Button("RESET", false, time.RESET, time.RESET);
 
-		satellites.moveScaleButton = controlPanel.moveAndScaleButton = Toggle("MOVESCALE", false, controlPanel.MoveAndScaleOn, controlPanel.MoveAndScaleOff);
-		satellites.soundToggleButton = controlPanel.soundToggleButton = Toggle("SOUND", true, null, null);
+		satellites.moveScaleButton = controlPanel.moveAndScaleButton = Button("MOVESCALE", false, controlPanel.MoveAndScaleOn, controlPanel.MoveAndScaleOff);
+		satellites.soundToggleButton = controlPanel.soundToggleButton = Button("SOUND", true, null, null);
 
 		ARButton.OnButton[] digits = { controlPanel.SearchDigit0, controlPanel.SearchDigit1, controlPanel.SearchDigit2, controlPanel.SearchDigit3, controlPanel.SearchDigit4, controlPanel.SearchDigit5, controlPanel.SearchDigit6, controlPanel.SearchDigit7, controlPanel.SearchDigit8, controlPanel.SearchDigit9 };
 		for (int i = 0; i < digits.Length; i++)
 		{
-			Toggle(i.ToString(), false, digits[i], digits[i]);
+			Button(i.ToString(), false, digits[i], digits[i]);
 		}
-		Toggle("CLEAR", false, controlPanel.SearchClear, controlPanel.SearchClear);
-		Toggle("GO", false, controlPanel.SearchGo, controlPanel.SearchGo);
+		Button("CLEAR", false, controlPanel.SearchClear, controlPanel.SearchClear);
+		Button("GO", false, controlPanel.SearchGo, controlPanel.SearchGo);
 
 		http.urlData = new STARHTTPController.UrlData[lists.Length];
 		http.buttonArray = new ARButton[lists.Length];
@@ -136,7 +136,7 @@ public class StarScene
 			int index = i;
 			string[] parts = lists[i].Split('=', 2);
 			http.urlData[i] = new STARHTTPController.UrlData { title = parts[0], Url = parts[1] };
-			http.buttonArray[i] = Toggle(parts[0], false, () => http.Show(index), () => http.Show(index));
+			http.buttonArray[i] = Button(parts[0], false, () => http.Show(index), () => http.Show(index));
 		}
 	}
 
@@ -211,7 +211,7 @@ public class StarScene
 	}
 
 	// A button on the panel's grid, wired to its methods and to the panel's sounds.
-	ARButton Toggle(string name, bool selected, ARButton.OnButton onSelect, ARButton.OnButton onDeSelect)
+	ARButton Button(string name, bool selected, ARButton.OnButton onSelect, ARButton.OnButton onDeSelect)
 	{
 		GameObject buttonObject = Child(name, panel).gameObject;
 		buttonObject.layer = LayerMask.NameToLayer("UI");

@@ -32,9 +32,10 @@ namespace Vallero.OrbitTools
          public double Z1, Z2, Z3, Z11, Z12, Z13, Z21, Z22, Z23, Z31, Z32, Z33;
       }
 
-      // Periodic coefficients, solar then lunar.
-      private readonly double se2, se3, si2, si3, sl2, sl3, sl4, sgh2, sgh3, sgh4, sh2, sh3;
-      private readonly double ee2, e3, xi2, xi3, xl2, xl3, xl4, xgh2, xgh3, xgh4, xh2, xh3;
+      // Periodic coefficients of the sun and of the moon (see Periodics), and their mean
+      // anomalies at epoch.
+      private readonly double[] sunPeriodics;
+      private readonly double[] moonPeriodics;
       private readonly double zmos, zmol;
 
       // Secular rates.
@@ -86,31 +87,8 @@ namespace Vallero.OrbitTools
          zmol = (4.7199672 + 0.22997150 * day - gam) % TwoPi;
          zmos = (6.2565837 + 0.017201977 * day) % TwoPi;
 
-         se2 = 2.0 * sun.S1 * sun.S6;
-         se3 = 2.0 * sun.S1 * sun.S7;
-         si2 = 2.0 * sun.S2 * sun.Z12;
-         si3 = 2.0 * sun.S2 * (sun.Z13 - sun.Z11);
-         sl2 = -2.0 * sun.S3 * sun.Z2;
-         sl3 = -2.0 * sun.S3 * (sun.Z3 - sun.Z1);
-         sl4 = -2.0 * sun.S3 * (-21.0 - 9.0 * emsq) * Zes;
-         sgh2 = 2.0 * sun.S4 * sun.Z32;
-         sgh3 = 2.0 * sun.S4 * (sun.Z33 - sun.Z31);
-         sgh4 = -18.0 * sun.S4 * Zes;
-         sh2 = -2.0 * sun.S2 * sun.Z22;
-         sh3 = -2.0 * sun.S2 * (sun.Z23 - sun.Z21);
-
-         ee2 = 2.0 * moon.S1 * moon.S6;
-         e3 = 2.0 * moon.S1 * moon.S7;
-         xi2 = 2.0 * moon.S2 * moon.Z12;
-         xi3 = 2.0 * moon.S2 * (moon.Z13 - moon.Z11);
-         xl2 = -2.0 * moon.S3 * moon.Z2;
-         xl3 = -2.0 * moon.S3 * (moon.Z3 - moon.Z1);
-         xl4 = -2.0 * moon.S3 * (-21.0 - 9.0 * emsq) * Zel;
-         xgh2 = 2.0 * moon.S4 * moon.Z32;
-         xgh3 = 2.0 * moon.S4 * (moon.Z33 - moon.Z31);
-         xgh4 = -18.0 * moon.S4 * Zel;
-         xh2 = -2.0 * moon.S2 * moon.Z22;
-         xh3 = -2.0 * moon.S2 * (moon.Z23 - moon.Z21);
+         sunPeriodics = Periodics(sun, emsq, Zes);
+         moonPeriodics = Periodics(moon, emsq, Zel);
 
          // Secular rates; the node terms vanish within 3 degrees of the equator.
          bool equatorial = inclo < 5.2359877e-2 || inclo > Math.PI - 5.2359877e-2;
@@ -305,6 +283,41 @@ namespace Vallero.OrbitTools
       }
 
       /// <summary>
+      /// One body's periodic coefficients: two of eccentricity, two of inclination, three of
+      /// mean anomaly, three of argument of perigee and two of node. ze is the body's orbit
+      /// eccentricity.
+      /// </summary>
+      private static double[] Periodics(BodyTerms b, double emsq, double ze)
+      {
+         return new[]
+         {
+            2.0 * b.S1 * b.S6, 2.0 * b.S1 * b.S7,
+            2.0 * b.S2 * b.Z12, 2.0 * b.S2 * (b.Z13 - b.Z11),
+            -2.0 * b.S3 * b.Z2, -2.0 * b.S3 * (b.Z3 - b.Z1), -2.0 * b.S3 * (-21.0 - 9.0 * emsq) * ze,
+            2.0 * b.S4 * b.Z32, 2.0 * b.S4 * (b.Z33 - b.Z31), -18.0 * b.S4 * ze,
+            -2.0 * b.S2 * b.Z22, -2.0 * b.S2 * (b.Z23 - b.Z21)
+         };
+      }
+
+      /// <summary>
+      /// Adds one body's periodics at its mean anomaly zm to the sums of eccentricity,
+      /// inclination, mean anomaly, argument of perigee and node.
+      /// </summary>
+      private static void AddPeriodics(double[] c, double zm, double ze, double[] sums)
+      {
+         double zf = zm + 2.0 * ze * Math.Sin(zm);
+         double sinzf = Math.Sin(zf);
+         double f2 = 0.5 * sinzf * sinzf - 0.25;
+         double f3 = -0.5 * sinzf * Math.Cos(zf);
+
+         sums[0] += c[0] * f2 + c[1] * f3;
+         sums[1] += c[2] * f2 + c[3] * f3;
+         sums[2] += c[4] * f2 + c[5] * f3 + c[6] * sinzf;
+         sums[3] += c[7] * f2 + c[8] * f3 + c[9] * sinzf;
+         sums[4] += c[10] * f2 + c[11] * f3;
+      }
+
+      /// <summary>
       /// Adds the lunar-solar secular rates to the mean elements and, for a resonant orbit,
       /// integrates the mean motion and mean anomaly from epoch to t minutes.
       /// </summary>
@@ -402,28 +415,16 @@ namespace Vallero.OrbitTools
       /// </summary>
       public void Periodic(double t, ref double ep, ref double inclp, ref double nodep, ref double argpp, ref double mp)
       {
-         double zm = zmos + Zns * t;
-         double zf = zm + 2.0 * Zes * Math.Sin(zm);
-         double sinzf = Math.Sin(zf);
-         double f2 = 0.5 * sinzf * sinzf - 0.25;
-         double f3 = -0.5 * sinzf * Math.Cos(zf);
-         double ses = se2 * f2 + se3 * f3;
-         double sis = si2 * f2 + si3 * f3;
-         double sls = sl2 * f2 + sl3 * f3 + sl4 * sinzf;
-         double sghs = sgh2 * f2 + sgh3 * f3 + sgh4 * sinzf;
-         double shs = sh2 * f2 + sh3 * f3;
+         double[] sums = new double[5];
 
-         zm = zmol + Znl * t;
-         zf = zm + 2.0 * Zel * Math.Sin(zm);
-         sinzf = Math.Sin(zf);
-         f2 = 0.5 * sinzf * sinzf - 0.25;
-         f3 = -0.5 * sinzf * Math.Cos(zf);
+         AddPeriodics(sunPeriodics, zmos + Zns * t, Zes, sums);
+         AddPeriodics(moonPeriodics, zmol + Znl * t, Zel, sums);
 
-         double pe = ses + ee2 * f2 + e3 * f3;
-         double pinc = sis + xi2 * f2 + xi3 * f3;
-         double pl = sls + xl2 * f2 + xl3 * f3 + xl4 * sinzf;
-         double pgh = sghs + xgh2 * f2 + xgh3 * f3 + xgh4 * sinzf;
-         double ph = shs + xh2 * f2 + xh3 * f3;
+         double pe = sums[0];
+         double pinc = sums[1];
+         double pl = sums[2];
+         double pgh = sums[3];
+         double ph = sums[4];
 
          inclp += pinc;
          ep += pe;

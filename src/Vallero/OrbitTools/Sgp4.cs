@@ -173,9 +173,9 @@ namespace Vallero.OrbitTools
          if (TwoPi / no >= 225.0)
          {
             // Days from 1950 January 0, 0h to epoch.
-            double epoch = new Julian(tle.Epoch).Date - 2433281.5;
+            Julian epoch = new Julian(tle.Epoch);
 
-            deepSpace = new DeepSpace(epoch, new Julian(tle.Epoch).ToGmst(), xke, ecco, inclo, nodeo, argpo, mo, no,
+            deepSpace = new DeepSpace(epoch.Date - 2433281.5, epoch.ToGmst(), xke, ecco, inclo, nodeo, argpo, mo, no,
                                       mdot, argpdot, nodedot);
             isimp = true;
          }
