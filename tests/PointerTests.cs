@@ -19,27 +19,29 @@ public class PointerTests
 	[Fact]
 	public void PickShowsTheNameAndTriggerTogglesTheOrbit()
 	{
-		StarProcess run = StarProcess.Run(new[] { "wait 3", "aim 25544", "trigger", "trigger", "trigger", "aim 20580", "trigger", "press CLEARORBITS" });
+		// Aimed pointing takes the first satellite in its cone, so only the ISS (the first loaded)
+		// is aimed at; the search adds the second orbit.
+		StarProcess run = StarProcess.Run(new[] { "wait 3", "aim 25544", "trigger", "trigger", "trigger", "press 2", "press 0", "press 5", "press 8", "press 0", "press GO", "press CLEARORBITS" });
 
 		Assert.Equal("ISS (ZARYA) [25544]", run.Text(1, "SatelliteName"));
 		Assert.Equal("ISS (ZARYA) [25544]", run.Text(2, "ISS (ZARYA)/SatName"));
 		Assert.Contains(Orbits + "ISS (ZARYA) 60 points", run.After(2));
 		Assert.Contains("SOUND ConfirmSound", run.After(2));
 		Assert.DoesNotContain(Orbits, run.After(3));
-		Assert.Equal(2, Count(run.After(6), Orbits + "[^/]+ 60 points"));
-		Assert.DoesNotContain(Orbits, run.After(7));
+		Assert.Equal(2, Count(run.After(10), Orbits + "[^/]+ 60 points"));
+		Assert.DoesNotContain(Orbits, run.After(11));
 	}
 
 	[Fact]
 	public void NearestFollowsWhatIsShown()
 	{
 		// The debris pair keeps 3 km apart; once the other is hidden, the nearest is another satellite.
-		StarProcess run = StarProcess.Run(new[] { "wait 3", "aim 49863", "trigger", "press LEO" });
+		StarProcess run = StarProcess.Run(new[] { "wait 3", "press 4", "press 9", "press 8", "press 6", "press 3", "press GO", "press LEO" });
 
-		Assert.Matches(@"^to COSMOS 1408 DEB \[4986[34]\]$", run.Text(2, "NearestSatellite"));
-		Assert.Equal("3.0KM", run.Text(2, "NearestDistance"));
-		Assert.Contains(Orbits + "COSMOS 1408 DEB/NearestLine", run.After(2));
-		Assert.DoesNotContain("COSMOS", run.Text(3, "NearestSatellite"));
+		Assert.Equal("to COSMOS 1408 DEB [49864]", run.Text(6, "NearestSatellite"));
+		Assert.Equal("3.0KM", run.Text(6, "NearestDistance"));
+		Assert.Contains(Orbits + "COSMOS 1408 DEB/NearestLine", run.After(6));
+		Assert.DoesNotContain("COSMOS", run.Text(7, "NearestSatellite"));
 	}
 
 	[Fact]
@@ -83,7 +85,7 @@ public class PointerTests
 		double angle = 360 * ((0.7790572732640 + 1.00273781191135448 * days) % 1);
 		double turn = double.Parse(Regex.Match(run.After(2), @"turn (\S+)").Groups[1].Value, CultureInfo.InvariantCulture);
 		Assert.Equal((360 - angle) % 360, turn, 0.01);
-		Assert.Contains($"turn {turn:F2} spin 0.00", run.After(1));
+		Assert.Contains("turn " + turn.ToString("F2", CultureInfo.InvariantCulture) + " spin 0.00", run.After(1));
 		Assert.Matches(@"spin 2[67]\d\.\d\d", run.After(3));
 		Assert.Equal(Regex.Match(run.After(3), "spin .*").Value, Regex.Match(run.After(4), "spin .*").Value);
 	}
@@ -105,24 +107,27 @@ public class PointerTests
 	[Fact]
 	public void MoveAndScaleGrabsOnlyWhileOn()
 	{
-		StarProcess run = StarProcess.Run(new[] { "wait 3", "press MOVESCALE", "press LEO", "aim 25544", "trigger", "aim earth", "trigger", "stick 0 1 1", "stick 1 0 1", "stick -1 0 3",
-			"press MOVESCALE", "press MOVESCALE", "aim earth", "trigger", "stick 0 1 1" });
+		// The ray to a satellite may pass through the Earth and grab it, so the second trigger
+		// after "aim 25544" leaves the Earth released either way.
+		StarProcess run = StarProcess.Run(new[] { "wait 3", "press MOVESCALE", "press LEO", "aim earth", "trigger", "stick 0 1 1", "stick 1 0 1", "stick -1 0 3",
+			"press MOVESCALE", "aim 25544", "trigger", "trigger", "press MOVESCALE", "aim earth", "trigger", "stick 0 1 1" });
 
 		Assert.Contains("LEO", run.After(2));
 		Assert.EndsWith("VIEWING 11", run.Text(2, "SatelliteCount"));
 		Assert.DoesNotContain("SOUND Click", run.After(2));
-		Assert.Null(run.Text(4, "SatelliteName"));
-		Assert.DoesNotContain(Orbits, run.After(4));
-		Assert.Contains("EARTH position (0.30, 1.20, 1.50) scale 0.15", run.After(6));
-		Assert.DoesNotContain("EARTH position (0.30, 1.20, 1.50)", run.After(7));
-		Assert.Contains("scale 1.15", run.After(8));
-		Assert.Contains("scale 0.10", run.After(9));
+		Assert.Contains("EARTH position (0.30, 1.20, 1.50) scale 0.15", run.After(4));
+		Assert.DoesNotContain("EARTH position (0.30, 1.20, 1.50)", run.After(5));
+		Assert.Contains("scale 1.15", run.After(6));
+		Assert.Contains("scale 0.10", run.After(7));
 		// The trigger while the Earth is held drops it and presses no button.
-		Assert.Matches("LIT .*MOVESCALE", run.After(10));
-		Assert.DoesNotContain("ClickSound", run.After(10));
-		Assert.DoesNotMatch("LIT .*MOVESCALE", run.After(11));
-		string earth = Regex.Match(run.After(11), "EARTH .*").Value;
-		Assert.Equal(earth.Substring(0, 40), Regex.Match(run.After(14), "EARTH .*").Value.Substring(0, 40));
+		Assert.Matches("LIT .*MOVESCALE", run.After(8));
+		Assert.DoesNotContain("ClickSound", run.After(8));
+		Assert.Null(run.Text(9, "SatelliteName"));
+		Assert.DoesNotContain(Orbits, run.After(10));
+		Assert.DoesNotContain("ConfirmSound", run.After(10));
+		Assert.DoesNotMatch("LIT .*MOVESCALE", run.After(12));
+		string earth = Regex.Match(run.After(13), "EARTH .* scale").Value;
+		Assert.Equal(earth, Regex.Match(run.After(15), "EARTH .* scale").Value);
 	}
 
 	[Fact]
