@@ -117,7 +117,8 @@ public class PointerTests
 		Assert.DoesNotContain("SOUND Click", run.After(2));
 		Assert.Contains("EARTH position (0.30, 1.20, 1.50) scale 0.15", run.After(4));
 		Assert.DoesNotContain("EARTH position (0.30, 1.20, 1.50)", run.After(5));
-		Assert.Contains("scale 1.15", run.After(6));
+		// One second of full stick adds 1, and the first frame's time a little more.
+		Assert.Matches(@"scale 1\.(1[5-9]|2\d)", run.After(6));
 		Assert.Contains("scale 0.10", run.After(7));
 		// The trigger while the Earth is held drops it and presses no button.
 		Assert.Matches("LIT .*MOVESCALE", run.After(8));
