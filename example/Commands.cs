@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.XR;
 
@@ -67,7 +66,7 @@ public class Commands
 					return "no button " + words[1];
 				}
 				Aim(scene.buttons[words[1]].transform.position);
-				Hold(() => Input.SetAxis("LeftTrigger", 1f), () => Input.SetAxis("LeftTrigger", 0f));
+				PullTrigger();
 				return null;
 			case "aim" when words.Length == 2 && words[1] == "earth":
 				Aim(scene.earth.position);
@@ -80,7 +79,7 @@ public class Commands
 				Aim(STARSatelliteController.Instance.GetSatelliteLocalPos(sat));
 				return null;
 			case "trigger" when words.Length == 1:
-				Hold(() => Input.SetAxis("LeftTrigger", 1f), () => Input.SetAxis("LeftTrigger", 0f));
+				PullTrigger();
 				return null;
 			case "bumper" when words.Length == 1:
 				Hold(() => Input.SetButton("Fire3", true), () => Input.SetButton("Fire3", false));
@@ -115,6 +114,11 @@ public class Commands
 		RunFor(settleSeconds);
 	}
 
+	static void PullTrigger()
+	{
+		Hold(() => Input.SetAxis("LeftTrigger", 1f), () => Input.SetAxis("LeftTrigger", 0f));
+	}
+
 	static void Hold(Action press, Action release)
 	{
 		press();
@@ -135,7 +139,8 @@ public class Commands
 		{
 			Vector3 view = mesh.transform.position - StarScene.cameraPosition;
 			double facing = Math.Acos(Math.Clamp(Vector3.Dot(view.normalized, mesh.transform.forward), -1f, 1f)) * 180 / Math.PI;
-			string color = ColorName(mesh.color) == "white" ? "" : " " + ColorName(mesh.color);
+			string name = ColorName(mesh.color);
+			string color = name == "white" ? "" : " " + name;
 			if (mesh.gameObject == scene.searchBackdrop.gameObject)
 			{
 				color = " on " + ColorName(scene.searchBackdrop.material.color);

@@ -66,10 +66,14 @@ namespace UnityEngine
 			}
 		}
 
-		static void Awake(MonoBehaviour behaviour)
+		// Awake runs once the scene is loaded, for what is in it.
+		static void AwakeInScene(MonoBehaviour behaviour)
 		{
-			behaviour.awoken = true;
-			Call(behaviour, "Awake");
+			if (loaded && InScene(behaviour.gameObject))
+			{
+				behaviour.awoken = true;
+				Call(behaviour, "Awake");
+			}
 		}
 
 		internal static void Register(GameObject gameObject)
@@ -82,9 +86,9 @@ namespace UnityEngine
 			if (component is MonoBehaviour behaviour)
 			{
 				behaviours.Add(behaviour);
-				if (loaded && instantiating == 0 && InScene(behaviour.gameObject))
+				if (instantiating == 0)
 				{
-					Awake(behaviour);
+					AwakeInScene(behaviour);
 				}
 			}
 		}
@@ -94,10 +98,7 @@ namespace UnityEngine
 			loaded = true;
 			foreach (MonoBehaviour behaviour in behaviours.ToArray())
 			{
-				if (InScene(behaviour.gameObject))
-				{
-					Awake(behaviour);
-				}
+				AwakeInScene(behaviour);
 			}
 			lastFrame = clock.Elapsed.TotalSeconds;
 		}
@@ -241,10 +242,7 @@ namespace UnityEngine
 			instantiating--;
 			foreach (MonoBehaviour behaviour in map.Values.OfType<MonoBehaviour>())
 			{
-				if (loaded && InScene(behaviour.gameObject))
-				{
-					Awake(behaviour);
-				}
+				AwakeInScene(behaviour);
 			}
 			return (T)map[original];
 		}
