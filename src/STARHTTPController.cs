@@ -39,13 +39,13 @@ public class STARHTTPController : MonoBehaviour {
 		// again.
 		urlData[selIndex].noradIdList = new List<string>();
 
-		StartCoroutine(DownloadTLEDataCoroutine(txtUrl));
+		StartCoroutine(DownloadTLEDataCoroutine(txtUrl, urlData[selIndex].noradIdList));
 
 		// Subscribes on every download, and unsubscribes on the first visuals-done event only.
 		STARSatelliteController.Instance.onCreateVisualsDone+=OnCreateVisualsDone;
 	}
 
-	IEnumerator DownloadTLEDataCoroutine(string url) {
+	IEnumerator DownloadTLEDataCoroutine(string url, List<string> noradIdList) {
 		string theurl = url;
 
 		Debug.Log("UnityWebRequest() url="+theurl);
@@ -67,9 +67,8 @@ public class STARHTTPController : MonoBehaviour {
 					}
 
 					STARSatelliteData.Instance.tleData = lines;
-					// Reads selIndex when the download ends, so pressing another list meanwhile
-					// stores the IDs into that list instead.
-					STARSatelliteData.Instance.noradIdList = urlData[selIndex].noradIdList;
+					// The list of the request, not of selIndex, which another press may have changed.
+					STARSatelliteData.Instance.noradIdList = noradIdList;
 					STARSatelliteData.Instance.ParseTLEData();
 				}
 

@@ -17,7 +17,8 @@ public class OnlineListTests
 
 	int requests;
 
-	// Answers every request with the status and body; the listener stops when disposed.
+	// Answers every request with the status and body, a list named slow two seconds late; the
+	// listener stops when disposed.
 	HttpListener Serve(HttpStatusCode status, out string url)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -41,6 +42,10 @@ public class OnlineListTests
 					return;
 				}
 				Interlocked.Increment(ref requests);
+				if (context.Request.Url.AbsolutePath.Contains("slow"))
+				{
+					Thread.Sleep(2000);
+				}
 				byte[] body = Encoding.ASCII.GetBytes(status == HttpStatusCode.OK ? List : "not found");
 				context.Response.StatusCode = (int)status;
 				context.Response.OutputStream.Write(body);
@@ -54,12 +59,16 @@ public class OnlineListTests
 	public void ListAddsNewSatellitesShowsOnlyItselfAndIsKept()
 	{
 		using HttpListener server = Serve(HttpStatusCode.OK, out string url);
-		StarProcess run = StarProcess.Run(new[] { "wait 3", "press LIST", "wait 1", "press LEO", "press LIST" }, null, "LIST=" + url + "stations.txt");
+		// The kept list is pressed again while the slow list downloads; each keeps its own satellites.
+		StarProcess run = StarProcess.Run(new[] { "wait 3", "press LIST", "wait 1", "press LEO", "press LIST", "press SLOW", "press LIST", "wait 3", "press SLOW" },
+			null, "LIST=" + url + "stations.txt", "SLOW=" + url + "slow.txt");
 
 		Assert.Equal("TRACKING 13 SATELLITES - VIEWING 3", run.Text(2, "SatelliteCount"));
 		Assert.EndsWith("VIEWING 9", run.Text(3, "SatelliteCount"));
 		Assert.Equal("TRACKING 13 SATELLITES - VIEWING 3", run.Text(4, "SatelliteCount"));
-		Assert.Equal(1, requests);
+		Assert.Matches("LIT .*LIST", run.After(7));
+		Assert.Matches("LIT .*SLOW", run.After(8));
+		Assert.Equal(2, requests);
 	}
 
 	[Fact]
