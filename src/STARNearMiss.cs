@@ -49,7 +49,8 @@ public class STARNearMiss : MonoBehaviour
 	private List<int> quad8List = new List<int>();
 
 	/// <summary>
-	/// The worker thread adds to this list and Update reads and removes from it.
+	/// The worker thread adds to this list and Update reads and removes from it; both change it
+	/// only under a lock on the list.
 	/// </summary>
 	private List<NearMissList> nearMissList = new List<NearMissList>();
 
@@ -69,6 +70,7 @@ public class STARNearMiss : MonoBehaviour
 	private void Start()
 	{
 		lastTime = STARTimeController.Instance.GetTime();
+		threadRunning = true;
 		findNearMissThread = new Thread(FindNearMissThread);
 		findNearMissThread.Start();
 	}
@@ -111,24 +113,26 @@ public class STARNearMiss : MonoBehaviour
 		}
 		// j advances only when nothing is removed, because RemoveAt shifts the next entry into
 		// slot j.
-		int j = 0;
-		while (nearMissList.Count > 0 && j < nearMissList.Count)
+		lock (nearMissList)
 		{
-			if (nearMissList[j] != null && nearMissList[j].remove)
+			int j = 0;
+			while (nearMissList.Count > 0 && j < nearMissList.Count)
 			{
-				UnityEngine.Object.Destroy(nearMissList[j].prefab.gameObject);
-				nearMissList.RemoveAt(j);
-			}
-			else
-			{
-				j++;
+				if (nearMissList[j] != null && nearMissList[j].remove)
+				{
+					UnityEngine.Object.Destroy(nearMissList[j].prefab.gameObject);
+					nearMissList.RemoveAt(j);
+				}
+				else
+				{
+					j++;
+				}
 			}
 		}
 	}
 
 	private void FindNearMissThread()
 	{
-		threadRunning = true;
 		while (threadRunning)
 		{
 			if (STARTimeController.Instance.pauseTime)
@@ -271,7 +275,10 @@ public class STARNearMiss : MonoBehaviour
 				entry.sat1 = closestSat1;
 				entry.sat2 = closestSat2;
 				entry.distKm = distKm;
-				nearMissList.Add(entry);
+				lock (nearMissList)
+				{
+					nearMissList.Add(entry);
+				}
 			}
 		}
 	}
@@ -281,11 +288,14 @@ public class STARNearMiss : MonoBehaviour
 	/// </summary>
 	public bool IsInNearMissList(int idx)
 	{
-		for (int i = 0; i < nearMissList.Count; i++)
+		lock (nearMissList)
 		{
-			if (nearMissList[i] != null && (nearMissList[i].sat1 == idx || nearMissList[i].sat2 == idx))
+			for (int i = 0; i < nearMissList.Count; i++)
 			{
-				return true;
+				if (nearMissList[i] != null && (nearMissList[i].sat1 == idx || nearMissList[i].sat2 == idx))
+				{
+					return true;
+				}
 			}
 		}
 		return false;
