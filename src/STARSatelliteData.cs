@@ -118,7 +118,7 @@ public class STARSatelliteData : MonoBehaviour
             {
                 tleData = File.ReadAllLines(tleFilePath);
             }
-            if (tleData.Length > 0)
+            if (tleData != null && tleData.Length > 0)
             {
                 ParseTLEData();
             }
@@ -237,11 +237,15 @@ public class STARSatelliteData : MonoBehaviour
 
                 if (lines.Length > 0)
                 {
-                    // Columns are fixed. Each line must hold at least 132 characters and each
-                    // NORAD id must be unique, or Substring or Dictionary.Add throws here, outside
-                    // any try.
+                    // Columns are fixed. A line shorter than 132 characters, such as a blank one,
+                    // is skipped; each NORAD id must be unique, or Dictionary.Add throws here,
+                    // outside any try.
                     for (int i = 0; i < lines.Length; i++)
                     {
+                        if (lines[i].Length < 132)
+                        {
+                            continue;
+                        }
                         SatCatData data = new()
                         {
                             internationalDesignator = lines[i].Substring(0, 11),
@@ -252,6 +256,7 @@ public class STARSatelliteData : MonoBehaviour
                             satelliteName = lines[i].Substring(23, 24),
                             ownership = lines[i].Substring(49, 5),
                             launchDate = lines[i].Substring(56, 10),
+                            launchSite = lines[i].Substring(68, 5),
                             decayDate = lines[i].Substring(75, 10),
                             orbitalPeriod = lines[i].Substring(87, 7),
                             inclination = lines[i].Substring(96, 6),

@@ -61,7 +61,7 @@ public class OnlineListTests
 		using HttpListener server = Serve(HttpStatusCode.OK, out string url);
 		// The kept list is pressed again while the slow list downloads; each keeps its own satellites.
 		StarProcess run = StarProcess.Run(new[] { "wait 3", "press LIST", "wait 1", "press LEO", "press LIST", "press SLOW", "press LIST", "wait 3", "press SLOW" },
-			null, "LIST=" + url + "stations.txt", "SLOW=" + url + "slow.txt");
+			null, null, "LIST=" + url + "stations.txt", "SLOW=" + url + "slow.txt");
 
 		Assert.Equal("TRACKING 13 SATELLITES - VIEWING 3", run.Text(2, "SatelliteCount"));
 		Assert.EndsWith("VIEWING 9", run.Text(3, "SatelliteCount"));
@@ -75,7 +75,7 @@ public class OnlineListTests
 	public void HttpErrorIsLoggedAndChangesNothing()
 	{
 		using HttpListener server = Serve(HttpStatusCode.NotFound, out string url);
-		StarProcess run = StarProcess.Run(new[] { "wait 3", "press LEO", "press MISSING", "wait 1" }, null, "MISSING=" + url + "none.txt");
+		StarProcess run = StarProcess.Run(new[] { "wait 3", "press LEO", "press MISSING", "wait 1" }, null, null, "MISSING=" + url + "none.txt");
 
 		Assert.Contains("404", run.After(2));
 		Assert.Equal("TRACKING 11 SATELLITES - VIEWING 4", run.Text(3, "SatelliteCount"));

@@ -19,12 +19,14 @@ public class StarProcess
 	string[] blocks;
 
 	/// <summary>
-	/// tle, when given, replaces the shipped element sets in a copy of the program.
+	/// tle and satcat, when given, replace the shipped element sets and catalogue in a copy of the
+	/// program.
 	/// </summary>
-	public static StarProcess Run(string[] commands, string tle = null, params string[] args)
+	public static StarProcess Run(string[] commands, string tle = null, string satcat = null, params string[] args)
 	{
 		string program = AppContext.BaseDirectory;
-		if (tle != null)
+		string shipped = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		if (tle != null || satcat != null)
 		{
 			program = Directory.CreateTempSubdirectory("star").FullName;
 			foreach (string file in Directory.GetFiles(AppContext.BaseDirectory).Where(f => Regex.IsMatch(Path.GetFileName(f), @"^(Example\.|STAR\.dll|Stubs\.dll|Vallero)")))
@@ -33,8 +35,8 @@ public class StarProcess
 			}
 			Directory.CreateDirectory(Path.Combine(program, "StreamingAssets", "TLE"));
 			Directory.CreateDirectory(Path.Combine(program, "StreamingAssets", "SatCat"));
-			File.WriteAllText(Path.Combine(program, "StreamingAssets", "TLE", "3le.txt"), tle);
-			File.Copy(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SatCat", "satcat.txt"), Path.Combine(program, "StreamingAssets", "SatCat", "satcat.txt"));
+			File.WriteAllText(Path.Combine(program, "StreamingAssets", "TLE", "3le.txt"), tle ?? File.ReadAllText(Path.Combine(shipped, "TLE", "3le.txt")));
+			File.WriteAllText(Path.Combine(program, "StreamingAssets", "SatCat", "satcat.txt"), satcat ?? File.ReadAllText(Path.Combine(shipped, "SatCat", "satcat.txt")));
 		}
 		ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
 		info.ArgumentList.Add(Path.Combine(program, "Example.dll"));

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,8 +13,13 @@ public class StartTests
 	public void LoadSkipsTheMalformedRecordAndCountsTheRest()
 	{
 		StarProcess run = StarProcess.Run(new[] { "wait 3" });
+		// A blank line after the catalogue is skipped like the malformed record.
+		string satcat = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SatCat", "satcat.txt")) + "\n";
+		StarProcess blankLine = StarProcess.Run(new[] { "wait 3" }, null, satcat);
 
 		Assert.Equal("TRACKING 11 SATELLITES - VIEWING 11", run.Text(0, "SatelliteCount"));
+		Assert.Equal("TRACKING 11 SATELLITES - VIEWING 11", blankLine.Text(0, "SatelliteCount"));
+		Assert.Contains("PARTICLES green 6 red 5", blankLine.After(0));
 	}
 
 	[Fact]
