@@ -52,7 +52,7 @@ public class PointerSystemController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Either pointer may be unassigned, but Update reads both without null checks.
+		// Either pointer may be unassigned; Update then skips it.
 		if(leftPointer!=null) {
 			leftPointer.onTriggerDown+=OnTriggerDown;
 			leftPointer.onTriggerUp+=OnTriggerUp;
@@ -97,7 +97,7 @@ public class PointerSystemController : MonoBehaviour {
 			}
 
 			leftPointer.isGrabbing = true;
-		} else {
+		} else if(leftPointer!=null) {
 			// Left
 			Ray ray = new Ray(leftPointer.transform.position,leftPointer.transform.forward);
 			LayerMask mask = LayerMask.GetMask("PointerSystem", "UI");
@@ -156,7 +156,7 @@ public class PointerSystemController : MonoBehaviour {
 				rightGrab.transform.localScale = newScale;
 			}
 			rightPointer.isGrabbing = true;
-		} else {
+		} else if(rightPointer!=null) {
 
 			// Right
 			Ray ray = new Ray(rightPointer.transform.position,rightPointer.transform.forward);

@@ -81,13 +81,13 @@ public class STAROrbit : MonoBehaviour
 						satNameTextMesh.text = "";
 					}
 				}
-				// If propagation throws, this point keeps its old value and the time is not
-				// advanced for the next point.
-				dateTime = dateTime.AddSeconds(stepSeconds);
 			}
 			catch
 			{
 			}
+			// If propagation throws, this point keeps its old value; the next point still moves on
+			// by one step.
+			dateTime = dateTime.AddSeconds(stepSeconds);
 		}
 		pathPlotted = true;
 	}
