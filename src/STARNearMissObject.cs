@@ -9,7 +9,8 @@ using UnityEngine;
 public class STARNearMissObject : MonoBehaviour
 {
 	/// <summary>
-	/// Every marker registers here in Start so GetNearMissObject can find the highlighted one.
+	/// Every marker registers here in Start, and leaves in OnDestroy, so GetNearMissObject can find
+	/// the highlighted one.
 	/// </summary>
 	private static List<STARNearMissObject> nearMissObjectList = new List<STARNearMissObject>();
 
@@ -35,6 +36,11 @@ public class STARNearMissObject : MonoBehaviour
 		lineRenderer = GetComponent<LineRenderer>();
 		myCollider = GetComponent<Collider>();
 		nearMissObjectList.Add(this);
+	}
+
+	private void OnDestroy()
+	{
+		nearMissObjectList.Remove(this);
 	}
 
 	private void Update()

@@ -55,6 +55,23 @@ public class PointerTests
 		Assert.Equal(2, Count(run.After(7), Orbits + "COSMOS 1408 DEB 60 points"));
 		Assert.EndsWith("VIEWING 2", run.Text(8, "SatelliteCount"));
 		Assert.DoesNotContain("NearMiss", run.After(9));
+
+		// Two crossing pairs meet at their ascending nodes, 35 s and 80 s from now. The first pair's
+		// marker goes while pointed at, once the pair is 20 km apart; the trigger on the second
+		// pair's marker then adds both of its orbits.
+		string tle = "";
+		for (int i = 0; i < 4; i++)
+		{
+			DateTime node = DateTime.UtcNow.AddSeconds(i < 2 ? 35 : 80);
+			string epoch = (node.Year % 100).ToString("00") + (node.DayOfYear + node.TimeOfDay.TotalDays).ToString("000.00000000", CultureInfo.InvariantCulture);
+			tle += $"CROSS {i}\n1 4992{i}U 98067Z   {epoch}  .00000000  00000+0  00000+0 0  9990\n2 4992{i}  {new[] { 51, 57, 51, 54 }[i]}.0000 {(i < 2 ? 225 : 45):000}.0000 0001000 000.0000 000.0000 15.50000000270000\n";
+		}
+		run = StarProcess.Run(new[] { "wait 2", "press NEARMISSES", "press FF", "press FF", "press FF", "wait 3", "aim 49920", "wait 7", "aim 49922", "trigger" }, tle);
+
+		Assert.Contains("\"CROSS 0 [49920] to CROSS 1 [49921] ", run.After(6));
+		Assert.DoesNotContain("[49921]", run.After(7));
+		Assert.Contains("\"CROSS 2 [49922] to CROSS 3 [49923] ", run.After(8));
+		Assert.Equal(2, Count(run.After(9), Orbits + "CROSS [23] 60 points"));
 	}
 
 	[Fact]
