@@ -66,6 +66,10 @@ public class STARHTTPController : MonoBehaviour {
 						lines[i] = lines[i].Trim(charArray);
 					}
 
+					// A parse still running reads tleData and noradIdList, so this one waits for it.
+					while(STARSatelliteData.Instance.isParsing) {
+						yield return null;
+					}
 					STARSatelliteData.Instance.tleData = lines;
 					// The list of the request, not of selIndex, which another press may have changed.
 					STARSatelliteData.Instance.noradIdList = noradIdList;

@@ -128,7 +128,9 @@ public class STARSatelliteData : MonoBehaviour
     {
 
         // Each call starts a new thread. The lists are appended to, not cleared, and satellites
-        // whose NORAD id is already known are skipped.
+        // whose NORAD id is already known are skipped. isParsing is raised here, before the
+        // thread runs, so that a caller waiting on it cannot start a second parse meanwhile.
+        isParsing = true;
         parseThread = new Thread(new ThreadStart(ParseTLEThread));
         parseThread.Start();
     }
