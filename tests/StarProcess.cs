@@ -25,9 +25,9 @@ public class StarProcess
 	public static StarProcess Run(string[] commands, string tle = null, string satcat = null, params string[] args)
 	{
 		string program = AppContext.BaseDirectory;
-		string shipped = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		if (tle != null || satcat != null)
 		{
+			string shipped = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 			program = Directory.CreateTempSubdirectory("star").FullName;
 			foreach (string file in Directory.GetFiles(AppContext.BaseDirectory).Where(f => Regex.IsMatch(Path.GetFileName(f), @"^(Example\.|STAR\.dll|Stubs\.dll|Vallero)")))
 			{
